@@ -479,14 +479,21 @@ namespace CGE
       oldTitle = Console.Title;
 
       // Set the new options on the console window
-      Console.WindowWidth = width;
-      // The window is set before the buffer; the buffer may not be smaller than the window, so
-      // shrinking the window first lets the buffer shrink to the same size.
-      Console.WindowHeight = height;
-      // A buffer exactly the window's size means no scrollback, so Renderer coordinates match
-      // screen cells.
-      Console.BufferWidth = width;
-      Console.BufferHeight = height;
+      try
+      {
+        Console.WindowWidth = width;
+        // The window is set before the buffer; the buffer may not be smaller than the window, so
+        // shrinking the window first lets the buffer shrink to the same size.
+        Console.WindowHeight = height;
+        // A buffer exactly the window's size means no scrollback, so Renderer coordinates match
+        // screen cells.
+        Console.BufferWidth = width;
+        Console.BufferHeight = height;
+      }
+      catch(NotSupportedException)
+      {
+        // A terminal that can't be resized (Mono on Linux) keeps its own size
+      }
       Console.CursorVisible = showCursor;
       Console.Title = title;
 
@@ -509,12 +516,19 @@ namespace CGE
       }
 
       // Otherwise, restore all old settings
-      Console.WindowWidth = oldWidth;
-      // The window and buffer sizes are restored in the same order as in Init; restoring a larger
-      // buffer after the window can fail if the buffer must grow first.
-      Console.WindowHeight = oldHeight;
-      Console.BufferWidth = oldBufferWidth;
-      Console.BufferHeight = oldBufferHeight;
+      try
+      {
+        Console.WindowWidth = oldWidth;
+        // The window and buffer sizes are restored in the same order as in Init; restoring a larger
+        // buffer after the window can fail if the buffer must grow first.
+        Console.WindowHeight = oldHeight;
+        Console.BufferWidth = oldBufferWidth;
+        Console.BufferHeight = oldBufferHeight;
+      }
+      catch(NotSupportedException)
+      {
+        // A terminal that can't be resized kept its own size in Init
+      }
       Console.ForegroundColor = oldForegroundColor;
       Console.BackgroundColor = oldBackgroundColor;
       Console.CursorVisible = oldShowCursor;

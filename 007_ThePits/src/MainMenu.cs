@@ -39,14 +39,21 @@ namespace ThePits
 			// Put two blank lines under the title
 			style.NumLinesUnderTitle = 2;
 			
+			// Init runs again each time the menu comes back, so the items are appended only
+			// when no style has been set yet
+			bool firstInit = (Style == null);
+
 			// Apply all of the menu style changes
 			Title = "The Pits";
 			this.Style = style;
 			
 			// Add a start game text and a quit game entry
-			AppendItem("Start Game", "StartDialog", null, null);
-			// Quit has no target screen; it only runs Game.Quit.
-			AppendItem("Quit Game", null, null, Game.Quit);
+			if(firstInit)
+			{
+				AppendItem("Start Game", "StartDialog", null, null);
+				// Quit has no target screen; it only runs Game.Quit.
+				AppendItem("Quit Game", null, null, Game.Quit);
+			}
 		
 			// Call init to force these entries to refresh
 			base.Init();
