@@ -66,6 +66,11 @@ namespace Tests
             return screen;
         }
 
+        public static string Row(string screen, int y)
+        {
+            return screen.Split('\n')[y];
+        }
+
         public void Dispose()
         {
             Tmux("kill-session -t " + session);

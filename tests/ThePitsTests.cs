@@ -32,11 +32,6 @@ namespace Tests
             return Regex.Matches(screen, Regex.Escape(text)).Count;
         }
 
-        static string Row(string screen, int y)
-        {
-            return screen.Split('\n')[y];
-        }
-
         [Fact]
         public void TheMenuMovesItsHighlightAndQuitGameEndsTheProgram()
         {
@@ -92,9 +87,9 @@ namespace Tests
                 // The player's head is at column 51 of row 25; the car stops him at 44, the screen's
                 // edge at 77
                 t.Keys("Left", 10);
-                Assert.Equal(44, Row(t.Settle(), 25).IndexOf("()"));
+                Assert.Equal(44, Terminal.Row(t.Settle(), 25).IndexOf("()"));
                 t.Keys("Right", 40);
-                Assert.Equal(77, Row(t.Settle(), 25).IndexOf("()"));
+                Assert.Equal(77, Terminal.Row(t.Settle(), 25).IndexOf("()"));
                 t.Keys("Left", 26);
                 // Each tire is taken along into a spot beside the car, where it disappears
                 t.Keys("Up", 10); t.Keys("Right", 6); t.Keys("Left", 19);
