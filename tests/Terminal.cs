@@ -13,10 +13,10 @@ namespace Tests
         readonly string session = "t" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         // folder is the program's output folder, relative to the repository root.
-        public Terminal(string folder, string exe)
+        public Terminal(string folder, string exe, int rows = 50)
         {
             string dir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../..", folder));
-            Tmux("new-session -d -s " + session + " -x 80 -y 50 -c " + dir +
+            Tmux("new-session -d -s " + session + " -x 80 -y " + rows + " -c " + dir +
                 " \"LANG=C.UTF-8 MONO_IOMAP=all mono " + exe + " 2>/dev/null; echo EXITED; sleep 60\"");
         }
 
@@ -54,10 +54,10 @@ namespace Tests
         }
 
         // Waits until the screen shows the text, and returns the screen.
-        public string WaitFor(string text)
+        public string WaitFor(string text, int seconds = 10)
         {
             string screen = "";
-            for (int i = 0; i < 100 && !screen.Contains(text); i++)
+            for (int i = 0; i < 10 * seconds && !screen.Contains(text); i++)
             {
                 Thread.Sleep(100);
                 screen = Screen();
