@@ -20,6 +20,8 @@ namespace Prison.Escape
         /// heart, 5 escape, 6 broken wall. All three arrays must keep the same length and order.
         /// </summary>
         static char[] tileChar = { ' ', ' ', ' ', (char)21, (char)3, (char)15, '#' };
+        // Characters 0 to 31 as the code page 437 pictures a Windows console shows for them
+        static string lowGlyphs = " ☺☻♥♦♣♠•◘○◙♂♀♪♫☼►◄↕‼¶§▬↨↑↓→←∟↔▲▼";
         public static int[,] map = null;
         public static LinkedList<Actor> Enemies = null;
         public static Random Rng = new Random();
@@ -27,15 +29,23 @@ namespace Prison.Escape
         static void Main(string[] args)
         {
             //Screen Stuff
-            Console.WindowLeft = 0;
-            Console.WindowTop = 0;
-            Console.BufferWidth = 80;
-            Console.WindowWidth = 80;
-            Console.BufferHeight = 50;
-            Console.WindowHeight = 50;
+            try
+            {
+                Console.WindowLeft = 0;
+                Console.WindowTop = 0;
+                Console.BufferWidth = 80;
+                Console.WindowWidth = 80;
+                Console.BufferHeight = 50;
+                Console.WindowHeight = 50;
+            }
+            catch (NotSupportedException)
+            {
+                // A terminal that can't be resized (Mono on Linux) keeps its own size.
+            }
             Console.CursorVisible = false;
             //Music
             bgMusic.SoundLocation = AppDomain.CurrentDomain.BaseDirectory + "\\hum.wav";
+            bgMusic.PlayLooping();
             DisplayMainMenu();
             while (!quit)
             {
@@ -152,7 +162,7 @@ namespace Prison.Escape
             if (x < 0 || y < 0 || x >= Console.BufferWidth || y >= Console.BufferHeight) return;
             Console.CursorLeft = x;
             Console.CursorTop = y;
-            Console.Write(c);
+            Console.Write(c < 32 ? lowGlyphs[c] : c);
         }
         private static void DrawChar(int x, int y, char c, int oldx, int oldy) {
             DrawChar(x, y, c); DrawChar(oldx, oldy, ' ');
@@ -386,6 +396,8 @@ namespace Prison.Escape
                         PlayerMove(player.x, player.y + 1);
                     }
                 }
+                //Prisoners
+                if (!isDone) EnemiesMove();
 
                 //Sleep
                 while (tick + mspt > Environment.TickCount) Thread.Sleep(0);
@@ -451,6 +463,7 @@ namespace Prison.Escape
                 if (tile == 4 && player.Health < 8) {
                     player.Health = Math.Min(8, player.Health + 4);
                     map[nx, ny] = 0;
+                    HealthBar();
                 }
                 // The player's old square is redrawn from the map before x and y change, which
                 // clears the old glyph.
@@ -463,13 +476,58 @@ namespace Prison.Escape
             }
 
         }
+        //Prisoners move
+        public static void EnemiesMove() {
+            // Each living prisoner steps one square in a random direction by the rules PlayerMove
+            // uses: walls and broken walls block him, and so does the escape tile, which is the
+            // player's alone. A step onto the player or onto another living prisoner hits that one
+            // for 1 health instead of moving.
+            foreach (Actor p in Enemies) {
+                if (p.Health == 0)
+                    continue;
+                int d = Rng.Next(4);
+                int nx = p.x + (d == 0 ? 1 : d == 1 ? -1 : 0);
+                int ny = p.y + (d == 2 ? 1 : d == 3 ? -1 : 0);
+                int tile = map[nx, ny];
+                if (tile == 1 || tile == 6 || tile == 5) continue;
+                if (nx == player.x && ny == player.y) {
+                    player.Health--;
+                    HealthBar();
+                    SetColor(ConsoleColor.Black, ConsoleColor.Yellow);
+                    DrawChar(nx, ny, (char)(player.Health >= 4 ? 2 : 1));
+                    if (player.Health == 0) isDone = true;
+                    continue;
+                }
+                Actor hit = null;
+                foreach (Actor q in Enemies)
+                    if (q.Health > 0 && q.x == nx && q.y == ny) hit = q;
+                if (hit != null) {
+                    hit.Health--;
+                    if (hit.Health == 0) {
+                        map[nx, ny] = 3;
+                        DrawMapTile(nx, ny);
+                    } else {
+                        SetColor(ConsoleColor.Black, ConsoleColor.DarkMagenta);
+                        DrawChar(nx, ny, (char)(15));
+                    }
+                    continue;
+                }
+                DrawMapTile(p.x, p.y);
+                p.x = nx;
+                p.y = ny;
+                // A hurt prisoner keeps the look PlayerMove gives him.
+                if (p.Health < 2) SetColor(ConsoleColor.Black, ConsoleColor.DarkMagenta);
+                else SetColor(ConsoleColor.Black, ConsoleColor.Magenta);
+                DrawChar(nx, ny, (char)(p.Health < 2 ? 15 : 21));
+            }
+        }
         //Map Methods
         public static void DrawMapTile(int x, int y) {
             Console.CursorTop = y; Console.CursorLeft = x;
             int t = map[x, y];
             Console.BackgroundColor = tileBG[t];
             Console.ForegroundColor = tileFG[t];
-            Console.Write(tileChar[t]);
+            Console.Write(tileChar[t] < 32 ? lowGlyphs[tileChar[t]] : tileChar[t]);
         }
         private static void HealthBar() {
             //Health bar
