@@ -141,6 +141,19 @@ namespace Tests
             Assert.Equal(2, enemy.dir);
         }
 
+        // Waits until the player's face shows in column 5 of a row, and returns the screen.
+        static string WaitForFace(Terminal t, int y)
+        {
+            string screen = t.Screen();
+            for (int i = 0; i < 50 && Terminal.Row(screen, y).IndexOf('\u263B') != 5; i++)
+            {
+                Thread.Sleep(100);
+                screen = t.Screen();
+            }
+            Assert.Equal(5, Terminal.Row(screen, y).IndexOf('\u263B'));
+            return screen;
+        }
+
         [Fact]
         public void TheIntroLeadsToTheLevelWhereThePlayerMovesAndEscapeQuits()
         {
@@ -148,19 +161,12 @@ namespace Tests
             {
                 t.WaitFor("Press Enter to begin.");
                 t.Keys("Enter");
-                string level = t.WaitFor("Starstuff:");
-                Assert.Matches("Starstuff:  0[0-9][0-9]", level);
-                Assert.Equal(5, Terminal.Row(level, 5).IndexOf('\u263B'));
+                Assert.Matches("Starstuff:  0[0-9][0-9]", t.WaitFor("Starstuff:"));
+                string level = WaitForFace(t, 5);
                 // A step to the first side that is floor
                 int dy = Terminal.Row(level, 4)[5] == ' ' ? -1 : 1;
                 t.Keys(dy < 0 ? "Up" : "Down");
-                string moved = "";
-                for (int i = 0; i < 30 && moved.IndexOf('\u263B') != 5; i++)
-                {
-                    Thread.Sleep(100);
-                    moved = Terminal.Row(t.Screen(), 5 + dy);
-                }
-                Assert.Equal(5, moved.IndexOf('\u263B'));
+                WaitForFace(t, 5 + dy);
                 t.Keys("Escape");
                 t.WaitFor("Average FPS");
             }
