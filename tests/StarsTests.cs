@@ -22,11 +22,11 @@ namespace Tests
                     screen = t.Screen();
                 }
                 Assert.StartsWith("[X])]", Terminal.Row(screen, 1));
-                // Lasers fly from the fighter until one hits an X-wing on his row
+                // Tab and Enter fire lasers until one hits an X-wing on his row
                 bool hit = false;
                 for (int i = 0; i < 300 && !hit; i++)
                 {
-                    t.Keys("Tab");
+                    t.Keys(i % 2 == 0 ? "Tab" : "Enter");
                     Thread.Sleep(100);
                     hit = t.Screen().Contains("KILLS: 1");
                 }

@@ -75,6 +75,9 @@ namespace ConsoleLibrary
                     return 2077;
                 case ConsoleKey.DownArrow:
                     return 2080;
+                case ConsoleKey.Enter:
+                    // A terminal may hand Enter over as a line feed
+                    return 13;
             }
             return key.KeyChar;
         }
