@@ -436,16 +436,8 @@ namespace Prison.Escape
                 if (p.Health == 0)
                     continue;
                 if (p.x == nx && p.y == ny) {
-                    p.Health--;
-                    if (p.Health == 0) {
-                        map[nx, ny] = 3;
-                        DrawMapTile(nx, ny);
-                        return;
-                    } else {
-                        SetColor(ConsoleColor.Black, ConsoleColor.DarkMagenta);
-                        DrawChar(nx, ny, (char)(15));
-                        return;
-                    }
+                    HitEnemy(p);
+                    return;
                 }
                 // count is the Manhattan distance to the nearest living enemy; 10000 stands in for
                 // "no enemy" so an empty list still lets the player win. Example: an enemy at dx
@@ -502,23 +494,31 @@ namespace Prison.Escape
                 foreach (Actor q in Enemies)
                     if (q.Health > 0 && q.x == nx && q.y == ny) hit = q;
                 if (hit != null) {
-                    hit.Health--;
-                    if (hit.Health == 0) {
-                        map[nx, ny] = 3;
-                        DrawMapTile(nx, ny);
-                    } else {
-                        SetColor(ConsoleColor.Black, ConsoleColor.DarkMagenta);
-                        DrawChar(nx, ny, (char)(15));
-                    }
+                    HitEnemy(hit);
                     continue;
                 }
                 DrawMapTile(p.x, p.y);
                 p.x = nx;
                 p.y = ny;
-                // A hurt prisoner keeps the look PlayerMove gives him.
-                if (p.Health < 2) SetColor(ConsoleColor.Black, ConsoleColor.DarkMagenta);
-                else SetColor(ConsoleColor.Black, ConsoleColor.Magenta);
-                DrawChar(nx, ny, (char)(p.Health < 2 ? 15 : 21));
+                // A hurt prisoner keeps the look HitEnemy gives him.
+                if (p.Health < 2) {
+                    SetColor(ConsoleColor.Black, ConsoleColor.DarkMagenta);
+                    DrawChar(nx, ny, (char)(15));
+                } else {
+                    SetColor(ConsoleColor.Black, ConsoleColor.Magenta);
+                    DrawChar(nx, ny, (char)(21));
+                }
+            }
+        }
+        //A prisoner loses 1 health: a hurt one is drawn as 15, a dead one leaves a pool (3)
+        private static void HitEnemy(Actor p) {
+            p.Health--;
+            if (p.Health == 0) {
+                map[p.x, p.y] = 3;
+                DrawMapTile(p.x, p.y);
+            } else {
+                SetColor(ConsoleColor.Black, ConsoleColor.DarkMagenta);
+                DrawChar(p.x, p.y, (char)(15));
             }
         }
         //Map Methods
