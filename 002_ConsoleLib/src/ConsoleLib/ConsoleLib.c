@@ -137,40 +137,48 @@ void InitConsole(const char *title, int w, int h)
     Flush();
 }
 
-void SetCC(int x, int y, unsigned char ch, unsigned char col)
+/* The cell at a position, or NULL outside the buffer */
+static Cell *At(int x, int y)
 {
     if (x < 0 || y < 0 || x >= width || y >= height)
-        return;
-    cells[y * width + x].ch = ch;
-    cells[y * width + x].col = col;
+        return NULL;
+    return &cells[y * width + x];
+}
+
+void SetCC(int x, int y, unsigned char ch, unsigned char col)
+{
+    Cell *c = At(x, y);
+    if (c != NULL)
+    {
+        c->ch = ch;
+        c->col = col;
+    }
 }
 
 void SetChar(int x, int y, unsigned char ch)
 {
-    if (x < 0 || y < 0 || x >= width || y >= height)
-        return;
-    cells[y * width + x].ch = ch;
+    Cell *c = At(x, y);
+    if (c != NULL)
+        c->ch = ch;
 }
 
 void SetColor(int x, int y, unsigned char col)
 {
-    if (x < 0 || y < 0 || x >= width || y >= height)
-        return;
-    cells[y * width + x].col = col;
+    Cell *c = At(x, y);
+    if (c != NULL)
+        c->col = col;
 }
 
 unsigned char GetChar(int x, int y)
 {
-    if (x < 0 || y < 0 || x >= width || y >= height)
-        return 0;
-    return cells[y * width + x].ch;
+    Cell *c = At(x, y);
+    return c != NULL ? c->ch : 0;
 }
 
 unsigned char GetColor(int x, int y)
 {
-    if (x < 0 || y < 0 || x >= width || y >= height)
-        return 0;
-    return cells[y * width + x].col;
+    Cell *c = At(x, y);
+    return c != NULL ? c->col : 0;
 }
 
 void UpdateConsole(void)
