@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using CSConsoleGame;
 using Xunit;
 
@@ -144,12 +143,7 @@ namespace Tests
         // Waits until the player's face shows in column 5 of a row, and returns the screen.
         static string WaitForFace(Terminal t, int y)
         {
-            string screen = t.Screen();
-            for (int i = 0; i < 50 && Terminal.Row(screen, y).IndexOf('\u263B') != 5; i++)
-            {
-                Thread.Sleep(100);
-                screen = t.Screen();
-            }
+            string screen = t.WaitUntil(s => Terminal.Row(s, y).IndexOf('\u263B') == 5, 5);
             Assert.Equal(5, Terminal.Row(screen, y).IndexOf('\u263B'));
             return screen;
         }

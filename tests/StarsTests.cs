@@ -15,12 +15,7 @@ namespace Tests
                 t.Keys("Enter");
                 t.WaitFor("KILLS: 0");
                 t.Keys("Down");
-                string screen = t.Screen();
-                for (int i = 0; i < 100 && !Terminal.Row(screen, 1).StartsWith("[X])]"); i++)
-                {
-                    Thread.Sleep(50);
-                    screen = t.Screen();
-                }
+                string screen = t.WaitUntil(s => Terminal.Row(s, 1).StartsWith("[X])]"), 5);
                 Assert.StartsWith("[X])]", Terminal.Row(screen, 1));
                 // Tab and Enter fire lasers until one hits an X-wing on his row
                 bool hit = false;

@@ -53,15 +53,22 @@ namespace Tests
             return Tmux("capture-pane -p -t " + session);
         }
 
-        // Waits until the screen shows the text, and returns the screen.
-        public string WaitFor(string text, int seconds = 10)
+        // Waits until the screen fits, and returns the screen.
+        public string WaitUntil(Func<string, bool> fits, int seconds = 10)
         {
-            string screen = "";
-            for (int i = 0; i < 10 * seconds && !screen.Contains(text); i++)
+            string screen = Screen();
+            for (int i = 0; i < 10 * seconds && !fits(screen); i++)
             {
                 Thread.Sleep(100);
                 screen = Screen();
             }
+            return screen;
+        }
+
+        // Waits until the screen shows the text, and returns the screen.
+        public string WaitFor(string text, int seconds = 10)
+        {
+            string screen = WaitUntil(s => s.Contains(text), seconds);
             Assert.Contains(text, screen);
             return screen;
         }
