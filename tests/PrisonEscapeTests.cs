@@ -59,6 +59,8 @@ namespace Tests
             Program.PlayerMove(79, 10);
             Assert.False(Program.isDone);
             Assert.Equal(79, Program.player.x);
+            Program.PlayerMove(80, 10);
+            Assert.Equal(79, Program.player.x);
             Program.player.x = 78;
             enemy.Health = 0;
             Program.PlayerMove(79, 10);

@@ -424,10 +424,10 @@ namespace Prison.Escape
         }
         //Player move
         public static void PlayerMove(int nx, int ny) {
-            // Moves never go off the grid, because the map edges are wall (1) or broken wall (6)
-            // and those return early here; the escape tile (5) sits on the right edge but ends the
-            // game instead of moving there.
-            int tile = map[nx, ny];
+            // The map edges are wall (1) or broken wall (6), which return early here, except the
+            // escape tile (5) on the right edge: the player can stand on it, and a step past it off
+            // the grid counts as wall.
+            int tile = nx < map.GetLength(0) ? map[nx, ny] : 1;
             if (tile == 1 || tile == 6) return;
             int count = 10000;
             // An enemy at 0 health is skipped, so its square counts as free and it no longer adds
