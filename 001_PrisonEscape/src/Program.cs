@@ -22,6 +22,9 @@ namespace Prison.Escape
         static char[] tileChar = { ' ', ' ', ' ', (char)21, (char)3, (char)15, '#' };
         // Characters 0 to 31 as the code page 437 pictures a Windows console shows for them
         static string lowGlyphs = " ☺☻♥♦♣♠•◘○◙♂♀♪♫☼►◄↕‼¶§▬↨↑↓→←∟↔▲▼";
+        static char Glyph(char c) {
+            return c < 32 ? lowGlyphs[c] : c;
+        }
         public static int[,] map = null;
         public static LinkedList<Actor> Enemies = null;
         public static Random Rng = new Random();
@@ -162,7 +165,7 @@ namespace Prison.Escape
             if (x < 0 || y < 0 || x >= Console.BufferWidth || y >= Console.BufferHeight) return;
             Console.CursorLeft = x;
             Console.CursorTop = y;
-            Console.Write(c < 32 ? lowGlyphs[c] : c);
+            Console.Write(Glyph(c));
         }
         private static void DrawChar(int x, int y, char c, int oldx, int oldy) {
             DrawChar(x, y, c); DrawChar(oldx, oldy, ' ');
@@ -527,7 +530,7 @@ namespace Prison.Escape
             int t = map[x, y];
             Console.BackgroundColor = tileBG[t];
             Console.ForegroundColor = tileFG[t];
-            Console.Write(tileChar[t] < 32 ? lowGlyphs[tileChar[t]] : tileChar[t]);
+            Console.Write(Glyph(tileChar[t]));
         }
         private static void HealthBar() {
             //Health bar
