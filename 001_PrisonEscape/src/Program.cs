@@ -36,6 +36,8 @@ namespace Prison.Escape
             {
                 Console.WindowLeft = 0;
                 Console.WindowTop = 0;
+                // The buffer can't be made smaller than the window, so the window shrinks first
+                Console.SetWindowSize(1, 1);
                 Console.BufferWidth = 80;
                 Console.WindowWidth = 80;
                 Console.BufferHeight = 50;
