@@ -64,6 +64,11 @@ namespace Tests
             Assert.True(stars > 0);
             Assert.Equal(stars + 8, GameWorld.mAllStars.Count);
             Assert.Equal((byte)'S', GameWorld.map[1, 49].ch);
+
+            // A row shorter than the width stops the load instead of leaving the map half filled
+            string shortRow = Path.GetTempFileName();
+            File.WriteAllText(shortRow, "80\n50\n0\n0\n0\n111\n");
+            Assert.Throws<Exception>(() => GameWorld.LoadMap(shortRow));
         }
 
         // An open world with the player at (5, 5) and nothing else.

@@ -72,8 +72,7 @@ namespace CSConsoleGame
 
 						for (int x = 0; x < w; x++)
 						{
-							// A row shorter than w throws here; the empty catch below then ends
-							// loading with the map and object lists only partly filled.
+							// A row shorter than w throws here, and the catch below passes it on.
 							byte letter = (byte)(line[x]);
 
 							switch (letter)
@@ -105,12 +104,14 @@ namespace CSConsoleGame
 									temp.ch = (byte)' ';
 									temp.fg = 0;
 									temp.bg = 0;
+									temp.mov = true;
 									new Enemy1(x, y);
 									break;
 								case (byte)'9':
 									temp.ch = 2;
 									temp.fg = 14;
 									temp.bg = 0;
+									temp.mov = true;
 									break;
 								default:
 									temp.ch = letter;
@@ -121,8 +122,7 @@ namespace CSConsoleGame
 							}
 
 							ref Tile t = ref map[x, y];
-							// Each cell gets a copy of temp; fields not set by the matching case
-							// (mov for '3' and '9') carry over from the previous cell.
+							// Each cell gets a copy of temp.
 							t = temp;
 						}
 					}
@@ -178,12 +178,13 @@ namespace CSConsoleGame
 
 				sr.Close();
 
-				// Writes the counter only when the whole file loaded; on failure it is written on
-				// the first frame instead.
 				UpdateStars();
 			}
-			catch
-			{ }
+			catch (Exception e)
+			{
+				// A map that can't be read stops the game instead of leaving it half loaded
+				throw new Exception("Can't load the map " + file + ": " + e.Message, e);
+			}
 
 		}
 
