@@ -518,12 +518,12 @@ namespace CGE
       // Otherwise, restore all old settings
       try
       {
-        Console.WindowWidth = oldWidth;
-        // The window and buffer sizes are restored in the same order as in Init; restoring a larger
-        // buffer after the window can fail if the buffer must grow first.
-        Console.WindowHeight = oldHeight;
+        // The buffer is restored before the window, in the reverse of Init's order, because the
+        // window may not grow past the buffer.
         Console.BufferWidth = oldBufferWidth;
         Console.BufferHeight = oldBufferHeight;
+        Console.WindowWidth = oldWidth;
+        Console.WindowHeight = oldHeight;
       }
       catch(NotSupportedException)
       {
@@ -1342,8 +1342,8 @@ namespace CGE
 
       Console.SetCursorPosition(x, y);
 
-      // DrawText writes only to the console and not into the layer buffer, so ClearCell and
-      // ClearText on the layer above cannot restore this text.
+      // Each character is also stored in the layer buffer, so ClearCell and ClearText on the layer
+      // above can restore this text.
       VideoLayer layer = layers[curLayer];
 
       for(int i = 0;i < text.Length;i++)
@@ -1359,6 +1359,7 @@ namespace CGE
         }
 
         // Write the character normally
+        layer.Buffer[Console.CursorLeft, Console.CursorTop] = new Cell(backgroundColor, foregroundColor, text[i]);
         Console.Write(text[i]);
       }
     }
@@ -1412,7 +1413,8 @@ namespace CGE
           continue;
         }
 
-        // Draw blank
+        // Draw blank, clearing the character from this layer's buffer as ClearCell does
+        layer.Buffer[Console.CursorLeft, Console.CursorTop].Character = ' ';
         if(curLayer == 0) // No layer below level 0, so draw a plain blank
         {
           Console.ResetColor();

@@ -61,7 +61,9 @@ namespace CGE
 
         // For maxWidth 10, "hello world" gives "hello" plus a space reaching width 6, then 6 + 5 >
         // 10, so a '\n' replaces the space.
-        if(curWidth + tempNextWord.Length > maxWidth) // Can't add without going past end of display
+        // curWidth is more than the whitespace before the word only when a word is already on the
+        // line, so a word too long for an empty line stays on it instead of leaving a blank line.
+        if(curWidth + tempNextWord.Length > maxWidth && curWidth > tempWhiteSpace.Length) // Can't add without going past end of display
         {
           // Leading whitespace is dropped at a break, so wrapped lines start with a word.
           ret += '\n';
