@@ -64,8 +64,9 @@ namespace Contest3Hour4
         ~Render()
         {
             // This runs on the finalizer thread at an unknown time, possibly after the device is
-            // gone.
-            sprite.Dispose();
+            // gone, or with no sprite if the constructor threw.
+            if (sprite != null)
+                sprite.Dispose();
         }
 
         // window is the form we are drawing in
@@ -264,7 +265,10 @@ namespace Contest3Hour4
                 // create texture from it
                 Texture texture = new Texture(Device, bitmap, 0, Pool.Managed);
 
-                return new TextureObject(texture, bitmap.Width, bitmap.Height);
+                // the texture holds its own copy, so the bitmap is freed
+                TextureObject textureObject = new TextureObject(texture, bitmap.Width, bitmap.Height);
+                bitmap.Dispose();
+                return textureObject;
             }
         }
 
