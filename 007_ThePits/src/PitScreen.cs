@@ -6,7 +6,7 @@ namespace ThePits
 	public class PitScreen : GameScreen
 	{
 		private Rect sidewalkLeftRect;
-		private Rect sidewaldRightRect;
+		private Rect sidewalkRightRect;
 
         AnimatedObject yellowDashes;
         Animation yellowDashesAnim;
@@ -32,11 +32,11 @@ namespace ThePits
 			sidewalkLeftRect.Top = 0;
 			sidewalkLeftRect.Bottom = 50;
 
-			sidewaldRightRect = new Rect();
-			sidewaldRightRect.Left = 50;
-			sidewaldRightRect.Right = 79;
-			sidewaldRightRect.Top = 0;
-			sidewaldRightRect.Bottom = 50;
+			sidewalkRightRect = new Rect();
+			sidewalkRightRect.Left = 50;
+			sidewalkRightRect.Right = 79;
+			sidewalkRightRect.Top = 0;
+			sidewalkRightRect.Bottom = 50;
 
             yellowDashesAnim = new Animation("..\\..\\Data\\Animations\\YellowDashes.xml");
             carAnimIdle = new Animation("..\\..\\Data\\Animations\\CarIdle.xml");
@@ -309,7 +309,7 @@ namespace ThePits
             // Layer 0 is redrawn fully here, so the car's grey block always matches car.Rect.
             Renderer.Flush(ConsoleColor.Black, ConsoleColor.Black, ' ');
 			Renderer.FillRect(sidewalkLeftRect, ConsoleColor.Gray);
-			Renderer.FillRect(sidewaldRightRect, ConsoleColor.Gray);
+			Renderer.FillRect(sidewalkRightRect, ConsoleColor.Gray);
 			Renderer.FillRect(car.Rect, ConsoleColor.Gray);
         }
 
