@@ -42,11 +42,7 @@ namespace ThePits
             Renderer.SetLayer(2);
             Renderer.Flush(ConsoleColor.Black, ConsoleColor.Black, ' ');
 
-            int x = 0;
-            int y = 0;
-            int text_color = (int) ConsoleColor.Black;
-            int bg_color = (int) ConsoleColor.White;
-            Renderer.DrawText(x , y, (ConsoleColor) text_color, (ConsoleColor) bg_color, "You need the " + lb + lf + rb + rf + "tires.\n\nPress any key to start...");
+            Renderer.DrawText(0, 0, ConsoleColor.Black, ConsoleColor.White, "You need the " + lb + lf + rb + rf + "tires.\n\nPress any key to start...");
         }
 
         public override void Update(float deltaTime)
