@@ -117,13 +117,12 @@ namespace CSConsoleGame
 									temp.ch = letter;
 									temp.fg = 7;
 									temp.bg = 0;
-									temp.mov = true; ;
+									temp.mov = true;
 									break;
 							}
 
-							ref Tile t = ref map[x, y];
 							// Each cell gets a copy of temp.
-							t = temp;
+							map[x, y] = temp;
 						}
 					}
 
