@@ -156,7 +156,7 @@ namespace Tests
         [Fact]
         public void TheIntroLeadsToTheLevelWhereThePlayerMovesAndEscapeQuits()
         {
-            using (Terminal t = new Terminal("005_CSConsoleGame/bin/Debug", "CSConsoleGame.exe"))
+            using (Terminal t = new Terminal("CSConsoleGame/bin/Debug", "CSConsoleGame.exe"))
             {
                 t.WaitFor("Press Enter to begin.");
                 t.Keys("Enter");

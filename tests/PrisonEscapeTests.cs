@@ -134,7 +134,7 @@ namespace Tests
         [Fact]
         public void TheMenuHintInstructionsAndGameShowAndEscapeQuits()
         {
-            using (Terminal t = new Terminal("001_PrisonEscape/bin/Debug", "PrisonEscape.exe"))
+            using (Terminal t = new Terminal("PrisonEscape/bin/Debug", "PrisonEscape.exe"))
             {
                 t.WaitFor("3. Quit");
                 t.Keys("x");

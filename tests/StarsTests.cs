@@ -9,7 +9,7 @@ namespace Tests
         [Fact]
         public void TheFighterMovesShootsXWingsAndTheGameEndsWhenOneReachesHim()
         {
-            using (Terminal t = new Terminal("006_Stars/bin/Debug", "Stars.exe", 25))
+            using (Terminal t = new Terminal("Stars/bin/Debug", "Stars.exe", 25))
             {
                 t.WaitFor("Press enter to begin.");
                 t.Keys("Enter");

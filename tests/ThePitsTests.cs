@@ -11,7 +11,7 @@ namespace Tests
 
         static Terminal Start()
         {
-            Terminal t = new Terminal("007_ThePits/bin/Debug", "ThePits.exe");
+            Terminal t = new Terminal("ThePits/bin/Debug", "ThePits.exe");
             t.WaitFor("> Start Game <");
             return t;
         }

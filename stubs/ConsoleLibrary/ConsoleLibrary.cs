@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 
-// Stand-in for the ConsoleLibrary library that 006_Stars draws and reads keys through: outside
+// Stand-in for the ConsoleLibrary library that Stars draws and reads keys through: outside
 // code that no registry serves. It has only the members Stars calls, each done with System.Console.
 namespace ConsoleLibrary
 {
