@@ -150,7 +150,8 @@ namespace Tests
                 // The exit on the right edge
                 Assert.Contains(game.Split('\n'), row => row.Length == 80 && row[79] == '\u263C');
                 t.Keys("Escape");
-                t.WaitFor("EXITED");
+                // Now and then Mono ends the program only some 26 s after the looping music stops
+                t.WaitFor("EXITED", 40);
             }
         }
     }
